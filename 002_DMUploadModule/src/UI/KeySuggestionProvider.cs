@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System;
+using System.Linq;
+using System.Reflection;
+using DM.API;
+using DM.Upload.Module.Repositories;
+using DM.Upload.Module.Repositories.Model;
+using log4net;
+
+namespace DM.Upload.Module.UI
+{
+    internal class KeySuggestionProvider
+    {
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly IServerFacadeFactory ServerFacadeFactory = new ServerFacadeFactory();
+
+        public delegate IList<string> GetSuggestionsDelegate(ServerConfiguration configuration);
+
+        /// <summary>
+        /// Single-entry cache keyed by reference equality of the configuration; a different
+        /// instance always triggers a fresh lookup.
+        /// </summary>
+        private KeyValuePair<ServerConfiguration, IList<KeyDefinition>> _keyDefinitionCache;
+
+        /// <summary>
+        /// Runs GetSuggestions on a thread-pool thread; the callback must call EndInvoke on the
+        /// delegate to get the list and must marshal back to the UI thread.
+        /// </summary>
+        public void ProvideSuggestions(ServerConfiguration configuration, AsyncCallback callback, object callbackArg)
+        {
+            new GetSuggestionsDelegate(GetSuggestions).BeginInvoke(configuration, callback, callbackArg);
+        }
+
+        private IList<string> GetSuggestions(ServerConfiguration configuration)
+        {
+            // Read and replaced without a lock, so concurrent calls may both look up the server.
+            if (_keyDefinitionCache.Key != configuration)
+            {
+                _keyDefinitionCache = new KeyValuePair<ServerConfiguration, IList<KeyDefinition>>(configuration, LookupKeyDefinitions(configuration));      
+            }
+
+            return _keyDefinitionCache.Value.Select(key => key.Name).ToList();
+        }
+
+        private static IList<KeyDefinition> LookupKeyDefinitions(ServerConfiguration serverConfiguration)
+        {
+            var factory = new RestClientFacadeFactory(serverConfiguration, UserAgents.KeySuggestions);
+            IRestClientFacade client = null;
+
+            try
+            {
+                client = factory.Create();
+                return ServerFacadeFactory.Build(client).GetKeyDefinitions();
+            }
+            catch (Exception e)
+            {
+                Log.Debug("Could not load keys", e);
+                return new List<KeyDefinition>();
+            }
+            finally
+            {
+                client?.Logout();
+            }
+        }
+    }
+}
