@@ -46,6 +46,8 @@ namespace QuaviLix
 			/// </summary>
 			IOPort = 6,
 			Other = 16,
+			OutputMapping = 32,
+			Process = 64,
 		}
 		#endregion
 	}

@@ -126,7 +126,14 @@ namespace QuaviLix.LaserNet
 			Job = 3,
 			JobInfo = 4,
 			Session = 5,
+			LnMdlEvtInfo = 6,
+			LnMdlEvtWarning = 7,
+			LnMdlEvtError = 8,
 		};
+		/// <summary>
+		/// Writes a line with its event type into the engine's log.
+		/// </summary>
+		public static void LogEvent(EventType eventType, String text) { Module1.LogEvent(eventType, text); }
 		public ModuleLicense GetLicense() { return initData.moduleLicense; }
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool IsLicensed() { return true; }

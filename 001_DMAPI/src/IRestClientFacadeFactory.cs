@@ -1,0 +1,7 @@
+namespace DM.API
+{
+    public interface IRestClientFacadeFactory
+    {
+        IRestClientFacade Create();
+    }
+}

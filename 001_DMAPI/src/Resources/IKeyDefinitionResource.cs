@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using DM.API.Model;
+
+namespace DM.API.Resources
+{
+    public interface IKeyDefinitionResource
+    {
+        IList<KeyDefinition> GetKeyDefinitions();
+    }
+}

@@ -1,0 +1,9 @@
+using DM.API.Model;
+
+namespace DM.API.Resources
+{
+    public interface ISystemInfoResource
+    {
+        SystemInfo Get();
+    }
+}
