@@ -1,3 +1,4 @@
+using DM.API.Model;
 using DM.Upload.Module.Repositories.Model;
 
 namespace DM.Upload.Module.Logic

@@ -1,5 +1,6 @@
 namespace DM.Upload.Module.Logic
 {
+    using DM.API.Model;
     using DM.Upload.Module.Repositories.Model;
 
     /// <summary>

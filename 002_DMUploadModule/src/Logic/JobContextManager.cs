@@ -3,13 +3,14 @@ using System.Reflection;
 using DM.API;
 using DM.Upload.Module.Configuration;
 using DM.Upload.Module.Repositories;
+using DM.API.Model;
 using DM.Upload.Module.Repositories.Model;
 using QuaviLix.LaserNet;
 using log4net;
 
 namespace DM.Upload.Module.Logic
 {
-    internal class JobContextManager
+    internal class JobContextManager : IOrchestrator
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private static readonly ServerFacadeFactory ServerFacadeFactory = new ServerFacadeFactory();

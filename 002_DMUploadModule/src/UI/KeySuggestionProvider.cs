@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using DM.API;
 using DM.Upload.Module.Repositories;
+using DM.API.Model;
 using DM.Upload.Module.Repositories.Model;
 using log4net;
 
