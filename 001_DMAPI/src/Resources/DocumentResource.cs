@@ -122,12 +122,12 @@ namespace DM.API.Resources
             var request = new RestRequest("documents/by-id/{id}/{revision}/line-items", Method.GET) { RequestFormat = DataFormat.Json };
             request.AddUrlSegment("id", id);
             request.AddUrlSegment("revision", revision);
-            var response = _client.Execute<List<IDictionary<string, object>>>(request);
+            var response = _client.Execute<List<Dictionary<string, object>>>(request);
             if (response.StatusCode == HttpStatusCode.NotFound)
             {
                 throw new ResourceException("Could not get line items as document with ID["+id+"] and Revision["+revision+"] does not exist");
             }
-            var lineItem = response.Data;
+            var lineItem = response.Data.Cast<IDictionary<string, object>>().ToList();
             Log.DebugFormat("Got line items: {0}", lineItem);
             return lineItem;
         }
