@@ -8,7 +8,7 @@ using DM.API.Resources;
 using RestSharp;
 using Xunit;
 
-namespace DMUploadModule.Tests
+namespace DmUpload.Tests
 {
     public class DmApiTests : IClassFixture<DmServerFixture>
     {
@@ -101,6 +101,8 @@ namespace DMUploadModule.Tests
         [Fact]
         public void NotFoundIsAnAnswerOnlyWithDmsOwnJsonError()
         {
+            // The checker reads DM's errors with the lowercase names that the client facade sets.
+            new RestClientFacadeFactory(_dm.Configuration(), "tests").Create();
             Func<string, string, ResponseResult> check = (contentType, content) =>
                 ResponseChecker.check(new RestResponse { StatusCode = HttpStatusCode.NotFound, ContentType = contentType, Content = content });
 

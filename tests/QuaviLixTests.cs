@@ -8,7 +8,7 @@ using NativeState;
 using QuaviLix.LaserNet;
 using Xunit;
 
-namespace DMUploadModule.Tests
+namespace DmUpload.Tests
 {
     using Job = QuaviLix.LaserNet.Job;
     using JobContext = QuaviLix.LaserNet.JobContext;

@@ -10,7 +10,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace DMUploadModule.Tests
+namespace DmUpload.Tests
 {
     /// <summary>The DM stand-in on a free loopback port, with the definitions it ships.</summary>
     public sealed class DmServerFixture : IDisposable
