@@ -224,10 +224,10 @@ namespace DmUpload.Tests
         public void CacheKeepsAValueUntilItExpires()
         {
             var calls = 0;
-            var cache = new Cache<string, int>(100);
+            var cache = new Cache<string, int>(500);
             Func<string, int> factory = key => ++calls;
             Assert.Equal(new[] { 1, 1 }, new[] { cache.Get("k", factory), cache.Get("k", factory) });
-            System.Threading.Thread.Sleep(150);
+            System.Threading.Thread.Sleep(600);
             Assert.Equal(2, cache.Get("k", factory));
         }
 
