@@ -127,7 +127,7 @@ namespace DM.API.Resources
             {
                 throw new ResourceException("Could not get line items as document with ID["+id+"] and Revision["+revision+"] does not exist");
             }
-            var lineItem = response.Data.Cast<IDictionary<string, object>>().ToList();
+            var lineItem = response.Data?.Cast<IDictionary<string, object>>().ToList();
             Log.DebugFormat("Got line items: {0}", lineItem);
             return lineItem;
         }
