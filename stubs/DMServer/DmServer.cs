@@ -218,7 +218,7 @@ namespace DMServer
                 return Error(400, "Key " + unbound + " is not bound to " + definition["name"]);
             var cuk = document.Get("customerUniqueKey") as string;
             var owner = cuk == null ? null : ByCuk(cuk);
-            if (owner != null && owner[0].Document.Get("properties") is Dictionary<string, object> ownerProperties && !Equals(Convert.ToInt64(ownerProperties["id"]), id))
+            if (owner != null && (id == null || owner != _documents.Get(id.Value)))
                 return Error(472, "Customer unique key " + cuk + " is used by another document");
 
             List<Revision> revisions;
