@@ -133,7 +133,7 @@ namespace JobEngineHost
                 Console.WriteLine("Settings saved to " + settingsFile);
                 form.DialogResult = DialogResult.OK;
             };
-            Application.Run(form);
+            form.ShowDialog();
             return form.DialogResult == DialogResult.OK ? 0 : 1;
         }
     }
