@@ -81,7 +81,7 @@ namespace DmUpload.Tests
             Assert.Equal(new object[] { "Pen", 1L, "Ink" }, new object[] { document.LineItems[0]["ItemName"], document.LineItems[0]["ItemAmount"], document.LineItems[1]["ItemName"] });
             Assert.False(document.LineItems[1].ContainsKey("ItemAmount"));
             Assert.Equal(Tuple.Create(new byte[] { 37, 80, 68, 70 }, "pdf"), _dm.Server.FileOf(id, 1), new FileComparer());
-            Assert.Contains(EngineLog.Lines, l => l.Key == JobModule.EventType.LnMdlEvtWarning && l.Value.Contains("Received 1 jobs"));
+            Assert.Contains(EngineLog.Lines, l => l.Key == JobModule.EventType.LnMdlEvtInfo && l.Value.Contains("Received 1 jobs"));
         }
 
         [Fact]

@@ -89,7 +89,7 @@ namespace DmUpload.Tests
             var expected = new Dictionary<Level, JobModule.EventType>
             {
                 { Level.Debug, JobModule.EventType.LnMdlEvtInfo },
-                { Level.Info, JobModule.EventType.LnMdlEvtWarning },
+                { Level.Info, JobModule.EventType.LnMdlEvtInfo },
                 { Level.Warn, JobModule.EventType.LnMdlEvtWarning },
                 { Level.Error, JobModule.EventType.LnMdlEvtError },
                 { Level.Fatal, JobModule.EventType.LnMdlEvtInfo },

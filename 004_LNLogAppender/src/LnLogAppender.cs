@@ -33,7 +33,7 @@ namespace LN.LogAppender
             if (Level.Debug.Equals(level))
                 ql.LogEvent(ql.EventType.LnMdlEvtInfo, Concat(ref loggingEvent));
             else if (Level.Info.Equals(level))
-                ql.LogEvent(ql.EventType.LnMdlEvtWarning, Concat(ref loggingEvent));
+                ql.LogEvent(ql.EventType.LnMdlEvtInfo, Concat(ref loggingEvent));
             else if (Level.Warn.Equals(level))
                 ql.LogEvent(ql.EventType.LnMdlEvtWarning, Concat(ref loggingEvent));
             else if (Level.Error.Equals(level))
