@@ -96,10 +96,13 @@ namespace DmUpload.Tests
                 "Customer", "ACME", "ItemAmount", "3");
             var byId = NewJob(null, "DocumentDefinition", "Invoice", "DocumentUpdate", "true", "DocumentAttach", "false", "DocumentID", id,
                 "DocumentCUK", "upd-1", "Paid", "true");
-            Assert.Equal(new[] { "committed", "committed" }, Run(byCuk, byId).Select(s => s.Outcome));
+            var byCukWithEmptyId = NewJob(null, "DocumentDefinition", "Invoice", "DocumentUpdate", "true", "DocumentAttach", "false", "DocumentID", "",
+                "DocumentCUK", "upd-1");
+            Assert.Equal(new[] { "committed", "committed", "committed" }, Run(byCuk, byId, byCukWithEmptyId).Select(s => s.Outcome));
 
             Assert.Equal(new[] { id, "2" }, new[] { byCuk.GetJobInfo("DocumentID"), byCuk.GetJobInfo("DocumentRevision") });
             Assert.Equal("3", byId.GetJobInfo("DocumentRevision"));
+            Assert.Equal(new[] { id, "4" }, new[] { byCukWithEmptyId.GetJobInfo("DocumentID"), byCukWithEmptyId.GetJobInfo("DocumentRevision") });
             var document = Read(long.Parse(id), 3);
             Assert.Equal(new object[] { "U-1", "ACME", true }, new[] { "InvoiceNumber", "Customer", "Paid" }.Select(k => document.Keys[k]));
             Assert.Equal(new[] { "Pen:3", "Ink:2" }, document.LineItems.Select(l => l["ItemName"] + ":" + l["ItemAmount"]));

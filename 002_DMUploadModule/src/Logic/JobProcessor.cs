@@ -48,7 +48,7 @@ namespace DM.Upload.Module.Logic
                 return null;
             }
 
-            if (job.HasJobInfo("DocumentID"))
+            if (job.HasJobInfo("DocumentID") && !string.IsNullOrEmpty(job.GetJobInfo("DocumentID")))
             {
                 // lookup by ID and revision
                 var id = job.GetJobInfo("DocumentID");

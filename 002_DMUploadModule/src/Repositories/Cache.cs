@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using log4net;
@@ -14,7 +15,7 @@ namespace DM.Upload.Module.Repositories
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private readonly int _expiryMillis;
-        private readonly IDictionary<TK, (TV, DateTime)> _cache = new Dictionary<TK, (TV, DateTime)>();
+        private readonly IDictionary<TK, (TV, DateTime)> _cache = new ConcurrentDictionary<TK, (TV, DateTime)>();
         private readonly object _cacheUpdateLock = new object();
 
         public Cache()
@@ -30,7 +31,7 @@ namespace DM.Upload.Module.Repositories
         public TV Get(TK key, Func<TK, TV> valueFactory)
         {
             TV value;
-            // The first read happens outside the lock on a plain Dictionary, so it can overlap a
+            // The first read happens outside the lock; the ConcurrentDictionary keeps it safe beside a
             // write in UpdateCache.
             return TryGetUnexpiredValue(key, out value) ? value : UpdateCache(key, valueFactory);
         }

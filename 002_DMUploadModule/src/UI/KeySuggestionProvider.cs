@@ -22,6 +22,7 @@ namespace DM.Upload.Module.UI
         /// instance always triggers a fresh lookup.
         /// </summary>
         private KeyValuePair<ServerConfiguration, IList<KeyDefinition>> _keyDefinitionCache;
+        private readonly object _keyDefinitionCacheLock = new object();
 
         /// <summary>
         /// Runs GetSuggestions on a thread-pool thread; the callback must call EndInvoke on the
@@ -34,13 +35,17 @@ namespace DM.Upload.Module.UI
 
         private IList<string> GetSuggestions(ServerConfiguration configuration)
         {
-            // Read and replaced without a lock, so concurrent calls may both look up the server.
-            if (_keyDefinitionCache.Key != configuration)
+            // Read and replaced under a lock, so a call never sees one configuration with another's
+            // keys; an empty list, as a failed lookup gives, is looked up again.
+            lock (_keyDefinitionCacheLock)
             {
-                _keyDefinitionCache = new KeyValuePair<ServerConfiguration, IList<KeyDefinition>>(configuration, LookupKeyDefinitions(configuration));      
-            }
+                if (_keyDefinitionCache.Key != configuration || _keyDefinitionCache.Value.Count == 0)
+                {
+                    _keyDefinitionCache = new KeyValuePair<ServerConfiguration, IList<KeyDefinition>>(configuration, LookupKeyDefinitions(configuration));      
+                }
 
-            return _keyDefinitionCache.Value.Select(key => key.Name).ToList();
+                return _keyDefinitionCache.Value.Select(key => key.Name).ToList();
+            }
         }
 
         private static IList<KeyDefinition> LookupKeyDefinitions(ServerConfiguration serverConfiguration)
