@@ -23,7 +23,7 @@ namespace DM.API.Resources
             var response = _client.Execute<SystemInfo>(request);
             if (!response.IsSuccessful)
             {
-                throw response.ErrorException;
+                throw response.ErrorException ?? new ResourceException("Could not get system info - received " + response.StatusCode + " from the server");
             }
             Log.DebugFormat("Got system info: {0}", response.Data);
             return response.Data;
