@@ -60,17 +60,17 @@ internal static unsafe class Module1
     }
 
     internal static void bdo(License* native) { ReleaseBlock(native); }
-    internal static void bvc(NativeBlock8I* native) { ReleaseBlock(native); }
-    internal static void cfh(NativeBlock8J* native) { ReleaseBlock(native); }
-    internal static void cfg(NativeBlock8K* native) { ReleaseBlock(native); }
-    internal static void byf(NativeBlock8H* native) { ReleaseBlock(native); }
-    internal static void bzn(NativeBlock8F* native) { ReleaseBlock(native); }
+    internal static void SettingsDocumentDestroy(global::SettingsDocument* native) { ReleaseBlock(native); }
+    internal static void SettingsListDestroy(global::SettingsList* native) { ReleaseBlock(native); }
+    internal static void SettingsMapDestroy(global::SettingsMap* native) { ReleaseBlock(native); }
+    internal static void JobDestroy(global::Job* native) { ReleaseBlock(native); }
+    internal static void JobContextDestroy(global::JobContext* native) { ReleaseBlock(native); }
 
-    internal static Parsers.NumberParser* ccj(Parsers.NumberParser* memory) { return (Parsers.NumberParser*)Attach(memory, new object()); }
-    internal static Parsers.CurrencyParser* bvb(Parsers.CurrencyParser* memory) { return (Parsers.CurrencyParser*)Attach(memory, new object()); }
+    internal static Parsers.NumberParser* NumberParserConstruct(Parsers.NumberParser* memory) { return (Parsers.NumberParser*)Attach(memory, new object()); }
+    internal static Parsers.CurrencyParser* CurrencyParserConstruct(Parsers.CurrencyParser* memory) { return (Parsers.CurrencyParser*)Attach(memory, new object()); }
 
-    internal static bool bhz(global::JobModuleConfiguration* config) { return State<SettingsState>(config).Active; }
-    internal static bool bhy(global::JobModuleConfiguration* config) { return State<SettingsState>(config).SchedulingEnabled; }
+    internal static bool JobModuleConfigurationIsActive(global::JobModuleConfiguration* config) { return State<SettingsState>(config).Active; }
+    internal static bool JobModuleConfigurationIsSchedulingEnabled(global::JobModuleConfiguration* config) { return State<SettingsState>(config).SchedulingEnabled; }
 
     // Job
     private static JobState J(global::Job* job) { return State<JobState>(job); }
@@ -99,27 +99,27 @@ internal static unsafe class Module1
 
     // JobContext
     private static JobContextState C(global::JobContext* context) { return State<JobContextState>(context); }
-    internal static int cao(global::JobContext* context) { return C(context).Jobs.Count; }
-    internal static bool can(global::JobContext* context) { return C(context).Jobs.Count == 0; }
-    internal static bool cam(global::JobContext* context) { return C(context).CombiningAddJobInfosFromFirstJob; }
-    internal static void cal(global::JobContext* context, bool value) { C(context).CombiningAddJobInfosFromFirstJob = value; }
-    internal static int cak(global::JobContext* context) { return C(context).CombiningAddJobInfosSettings; }
-    internal static void caj(global::JobContext* context, int value) { C(context).CombiningAddJobInfosSettings = value; }
-    internal static void cai(global::JobContext* context) { C(context).Jobs.Clear(); }
-    internal static void cag(global::JobContext* context) { C(context).Targets.Clear(); }
-    internal static bool bzx(global::JobContext* context) { return C(context).RunOnStandardJobData; }
-    internal static void bzw(global::JobContext* context, bool value) { C(context).RunOnStandardJobData = value; }
-    internal static bool bzt(global::JobContext* context) { return C(context).ResultInStandardJobData; }
-    internal static void bzs(global::JobContext* context, bool value) { C(context).ResultInStandardJobData = value; }
-    internal static bool bzp(global::JobContext* context) { return C(context).ResultReplace; }
-    internal static void bzo(global::JobContext* context, bool value) { C(context).ResultReplace = value; }
+    internal static int JobContextGetCount(global::JobContext* context) { return C(context).Jobs.Count; }
+    internal static bool JobContextIsEmpty(global::JobContext* context) { return C(context).Jobs.Count == 0; }
+    internal static bool JobContextGetCombiningAddJobInfosFromFirstJob(global::JobContext* context) { return C(context).CombiningAddJobInfosFromFirstJob; }
+    internal static void JobContextSetCombiningAddJobInfosFromFirstJob(global::JobContext* context, bool value) { C(context).CombiningAddJobInfosFromFirstJob = value; }
+    internal static int JobContextGetCombiningAddJobInfosSettings(global::JobContext* context) { return C(context).CombiningAddJobInfosSettings; }
+    internal static void JobContextSetCombiningAddJobInfosSettings(global::JobContext* context, int value) { C(context).CombiningAddJobInfosSettings = value; }
+    internal static void JobContextClear(global::JobContext* context) { C(context).Jobs.Clear(); }
+    internal static void JobContextClearTargetList(global::JobContext* context) { C(context).Targets.Clear(); }
+    internal static bool JobContextGetRunOnStandardJobData(global::JobContext* context) { return C(context).RunOnStandardJobData; }
+    internal static void JobContextSetRunOnStandardJobData(global::JobContext* context, bool value) { C(context).RunOnStandardJobData = value; }
+    internal static bool JobContextGetResultInStandardJobData(global::JobContext* context) { return C(context).ResultInStandardJobData; }
+    internal static void JobContextSetResultInStandardJobData(global::JobContext* context, bool value) { C(context).ResultInStandardJobData = value; }
+    internal static bool JobContextGetResultReplace(global::JobContext* context) { return C(context).ResultReplace; }
+    internal static void JobContextSetResultReplace(global::JobContext* context, bool value) { C(context).ResultReplace = value; }
 
-    internal static void cah(global::JobContext* context, global::Job* job, bool atStart)
+    internal static void JobContextAddJob(global::JobContext* context, global::Job* job, bool atStart)
     {
         C(context).Jobs.Insert(atStart ? 0 : C(context).Jobs.Count, J(job));
     }
 
-    internal static bool caf(global::JobContext* context, global::JobModuleConfiguration* config, global::Job* job, Target.TargetReason reason)
+    internal static bool JobContextPassJob(global::JobContext* context, global::JobModuleConfiguration* config, global::Job* job, Target.TargetReason reason)
     {
         var state = J(job);
         state.Outcome = "passed";
@@ -127,7 +127,7 @@ internal static unsafe class Module1
         return true;
     }
 
-    internal static void cae(global::JobContext* context, global::JobModuleConfiguration* config, global::Job* job)
+    internal static void JobContextCommitJob(global::JobContext* context, global::JobModuleConfiguration* config, global::Job* job)
     {
         var state = J(job);
         state.Outcome = "committed";

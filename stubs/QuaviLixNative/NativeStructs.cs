@@ -14,11 +14,8 @@ internal struct License { }
 internal struct SettingsDocument { }
 internal struct SettingsList { }
 internal struct SettingsMap { }
-internal struct NativeBlock8F { }
-internal struct NativeBlock8H { }
-internal struct NativeBlock8I { }
-internal struct NativeBlock8J { }
-internal struct NativeBlock8K { }
+/// <summary>The queue that QueuePopulate fills; nothing in this stand-in hands one over.</summary>
+public struct ArchiveQueue { }
 
 namespace Parsers
 {
@@ -26,12 +23,6 @@ namespace Parsers
     internal struct NumberParser { }
     internal struct CurrencySettings { }
     internal struct CurrencyParser { }
-}
-
-namespace NativeStd
-{
-    /// <summary>An archive queue entry; nothing in this stand-in fills one.</summary>
-    public struct NativeBlock40Item01 { }
 }
 
 namespace Target

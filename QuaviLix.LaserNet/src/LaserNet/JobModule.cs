@@ -139,7 +139,7 @@ namespace QuaviLix.LaserNet
 		public virtual bool IsLicensed() { return true; }
 		public virtual String AnswerMyQuestion(String moduleName, String question) { return ""; }
 		
-		public virtual unsafe void QueuePopulate(NativeStd.NativeBlock40Item01* archiveQueue) {}
+		public virtual unsafe void QueuePopulate(ArchiveQueue* archiveQueue) {}
 		/// <summary>
 		/// Defaults of -1, false or null tell the caller the operation is not supported.
 		/// </summary>

@@ -79,7 +79,7 @@ namespace QuaviLix.LaserNet
 			global::Parsers.NumberParser* memory = (global::Parsers.NumberParser*)Module1.@new(8ul);
 			if (memory != null)
 			{
-				ret = Module1.ccj(memory);
+				ret = Module1.NumberParserConstruct(memory);
 			}
 			nativeParser = ret;
 		}
@@ -184,7 +184,7 @@ namespace QuaviLix.LaserNet
 			global::Parsers.CurrencyParser* memory = (global::Parsers.CurrencyParser*)Module1.@new(8ul);
 			if (memory != null)
 			{
-				ret = Module1.bvb(memory);
+				ret = Module1.CurrencyParserConstruct(memory);
 			}
 			nativeParser = ret;
 		}

@@ -41,7 +41,7 @@ namespace QuaviLix.LaserNet
 			{
 				// The native cleanup call runs before the 8-byte block is freed; reversing the
 				// order would hand freed memory to the cleanup.
-				Module1.bvc((NativeBlock8I*)native);
+				Module1.SettingsDocumentDestroy(native);
 				Module1.delete((void*)native, 8ul);
 			}
 			settingsDocument = null;
@@ -81,7 +81,7 @@ namespace QuaviLix.LaserNet
 			global::SettingsList* native = settingsList;
 			if (native != null)
 			{
-				Module1.cfh((NativeBlock8J*)native);
+				Module1.SettingsListDestroy(native);
 				Module1.delete((void*)native, 8ul);
 			}
 			settingsList = null;
@@ -121,7 +121,7 @@ namespace QuaviLix.LaserNet
 			global::SettingsMap* native = settingsMap;
 			if (native != null)
 			{
-				Module1.cfg((NativeBlock8K*)native);
+				Module1.SettingsMapDestroy(native);
 				Module1.delete((void*)native, 8ul);
 			}
 			settingsMap = null;
@@ -208,9 +208,9 @@ namespace QuaviLix.LaserNet
 	public partial class JobModuleConfiguration: ConfigurationObject
 	{
 		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool IsActive() { return Module1.bhz(configObject); }
+		public unsafe bool IsActive() { return Module1.JobModuleConfigurationIsActive(configObject); }
 		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool IsSchedulingEnabled() { return Module1.bhy(configObject); }
+		public unsafe bool IsSchedulingEnabled() { return Module1.JobModuleConfigurationIsSchedulingEnabled(configObject); }
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) 
 		{
 			if (disposing) 
@@ -388,7 +388,7 @@ namespace QuaviLix.LaserNet
 			global::Job* native = job;
 			if (native != null)
 			{
-				Module1.byf((NativeBlock8H*)native);
+				Module1.JobDestroy(native);
 				Module1.delete((void*)native, 8ul);
 			}
 			job = null;
@@ -404,29 +404,29 @@ namespace QuaviLix.LaserNet
 		{
 			Dispose(false);
 		}
-		public unsafe int GetCount() { return Module1.cao(jobContext); }
+		public unsafe int GetCount() { return Module1.JobContextGetCount(jobContext); }
 		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool IsEmpty() { return Module1.can(jobContext); }
+		public unsafe bool IsEmpty() { return Module1.JobContextIsEmpty(jobContext); }
 		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool GetCombiningAddJobInfosFromFirstJob() { return Module1.cam(jobContext); }
-		public unsafe void SetCombiningAddJobInfosFromFirstJob([MarshalAs(UnmanagedType.U1)] bool value) { Module1.cal(jobContext, value); }
-		public unsafe int GetCombiningAddJobInfosSettings() { return Module1.cak(jobContext); }
-		public unsafe void SetCombiningAddJobInfosSettings(int value) { Module1.caj(jobContext, value); }
-		public unsafe void Clear() { Module1.cai(jobContext); }
+		public unsafe bool GetCombiningAddJobInfosFromFirstJob() { return Module1.JobContextGetCombiningAddJobInfosFromFirstJob(jobContext); }
+		public unsafe void SetCombiningAddJobInfosFromFirstJob([MarshalAs(UnmanagedType.U1)] bool value) { Module1.JobContextSetCombiningAddJobInfosFromFirstJob(jobContext, value); }
+		public unsafe int GetCombiningAddJobInfosSettings() { return Module1.JobContextGetCombiningAddJobInfosSettings(jobContext); }
+		public unsafe void SetCombiningAddJobInfosSettings(int value) { Module1.JobContextSetCombiningAddJobInfosSettings(jobContext, value); }
+		public unsafe void Clear() { Module1.JobContextClear(jobContext); }
 		/// <summary>
 		/// KeepAlive holds the managed Job until the native call has used job.job, so its finalizer
 		/// cannot free the pointer during the call.
 		/// </summary>
 		public unsafe void AddJobW(Job job, [MarshalAs(UnmanagedType.U1)] bool atStart) { 
-			Module1.cah(jobContext, job.job, atStart);
+			Module1.JobContextAddJob(jobContext, job.job, atStart);
 			GC.KeepAlive((object)job);
 		}
 		public unsafe void AddJobW(Job job) { 
-			Module1.cah(jobContext, job.job, false);
+			Module1.JobContextAddJob(jobContext, job.job, false);
 			GC.KeepAlive((object)job);
 		}
 		public unsafe void ClearTargetList() { 
-			Module1.cag(jobContext);
+			Module1.JobContextClearTargetList(jobContext);
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool PassJob(JobModuleConfiguration config, Job job) { 
@@ -434,7 +434,7 @@ namespace QuaviLix.LaserNet
 			try
 			{
 				// The reason argument is always the default TargetReason value.
-				result = Module1.caf(jobContext, config.configObject, job.job, default(Target.TargetReason));
+				result = Module1.JobContextPassJob(jobContext, config.configObject, job.job, default(Target.TargetReason));
 			}
 			finally
 			{
@@ -444,7 +444,7 @@ namespace QuaviLix.LaserNet
 			return result;
 		}
 		public unsafe void CommitJob(JobModuleConfiguration config, Job job) { 
-			Module1.cae(jobContext, config.configObject, job.job);
+			Module1.JobContextCommitJob(jobContext, config.configObject, job.job);
 			GC.KeepAlive((object)job);
 		}
 		public void CommitAllJobs(JobModuleConfiguration config) { 
@@ -475,14 +475,14 @@ namespace QuaviLix.LaserNet
 			FailAllJobs(config, "Not specified in QuaviLix::LaserNet::JobContext::FailAllJobs!");
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool GetRunOnStandardJobData() { return Module1.bzx(jobContext); }
-		public unsafe void SetRunOnStandardJobData([MarshalAs(UnmanagedType.U1)] bool value) { Module1.bzw(jobContext, value); }
+		public unsafe bool GetRunOnStandardJobData() { return Module1.JobContextGetRunOnStandardJobData(jobContext); }
+		public unsafe void SetRunOnStandardJobData([MarshalAs(UnmanagedType.U1)] bool value) { Module1.JobContextSetRunOnStandardJobData(jobContext, value); }
 		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool GetResultInStandardJobData() { return Module1.bzt(jobContext); }
-		public unsafe void SetResultInStandardJobData([MarshalAs(UnmanagedType.U1)] bool value) { Module1.bzs(jobContext, value); }
+		public unsafe bool GetResultInStandardJobData() { return Module1.JobContextGetResultInStandardJobData(jobContext); }
+		public unsafe void SetResultInStandardJobData([MarshalAs(UnmanagedType.U1)] bool value) { Module1.JobContextSetResultInStandardJobData(jobContext, value); }
 		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool GetResultReplace() { return Module1.bzp(jobContext); }
-		public unsafe void SetResultReplace([MarshalAs(UnmanagedType.U1)] bool value) { Module1.bzo(jobContext, value); }
+		public unsafe bool GetResultReplace() { return Module1.JobContextGetResultReplace(jobContext); }
+		public unsafe void SetResultReplace([MarshalAs(UnmanagedType.U1)] bool value) { Module1.JobContextSetResultReplace(jobContext, value); }
 		public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
@@ -504,7 +504,7 @@ namespace QuaviLix.LaserNet
 			global::JobContext* native = jobContext;
 			if (native != null)
 			{
-				Module1.bzn((NativeBlock8F*)native);
+				Module1.JobContextDestroy(native);
 				Module1.delete((void*)native, 8ul);
 			}
 			jobContext = null;
