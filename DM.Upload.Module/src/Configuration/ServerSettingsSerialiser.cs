@@ -24,7 +24,7 @@ namespace DM.Upload.Module.Configuration
                 RetryCount = settings.GetInt32(Config.RetryCount.Key, DefaultRetryCount),
                 UseProxy = settings.GetBool(Config.UseProxy.Key),
                 ProxyHost = settings.GetString(Config.ProxyHost.Key),
-                ProxyPort = settings.GetString(Config.ProxyPort.Key, (string)null).ToNullableInt()
+                ProxyPort = settings.GetString(Config.ProxyPort.Key, null).ToNullableInt()
             };
 
             Log.DebugFormat("Deserialised configuration: {0}", configuration);

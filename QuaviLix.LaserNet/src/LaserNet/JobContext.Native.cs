@@ -7,7 +7,7 @@ namespace QuaviLix.LaserNet
 		public unsafe Job GetJob(int index) { return new Job(Module1.JobContextGetJob(jobContext, index)); }
 		public unsafe void FailJob(JobModuleConfiguration config, Job job, String reason) {
 			Module1.JobContextFailJob(jobContext, config.configObject, job.job, reason);
-			GC.KeepAlive((object)job);
+			GC.KeepAlive(job);
 		}
 	}
 }

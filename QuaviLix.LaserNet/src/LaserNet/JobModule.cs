@@ -56,7 +56,7 @@ namespace QuaviLix.LaserNet
 			this.moduleTypeName = moduleTypeName;
 			if (String.IsNullOrEmpty(moduleTypeName))
 			{
-				throw new System.Exception(String.Format("A ModuleType name is required ({0})", (object)moduleType));
+				throw new System.Exception(String.Format("A ModuleType name is required ({0})", moduleType));
 			}
 		}
 		internal JobEngine jobEngine;

@@ -73,15 +73,13 @@ namespace QuaviLix.LaserNet
 	public partial class NumberParser: IDisposable
 	{
 		public unsafe NumberParser(){
-			global::Parsers.NumberParser* ret = null;
 			// If the 8-byte allocation returns null, the constructor is skipped and nativeParser
 			// stays null instead of throwing.
 			global::Parsers.NumberParser* memory = (global::Parsers.NumberParser*)Module1.@new(8ul);
 			if (memory != null)
 			{
-				ret = Module1.NumberParserConstruct(memory);
+				nativeParser = Module1.NumberParserConstruct(memory);
 			}
-			nativeParser = ret;
 		}
 		~NumberParser()
 		{
@@ -178,15 +176,13 @@ namespace QuaviLix.LaserNet
 	public partial class CurrencyParser: IDisposable
 	{
 		public unsafe CurrencyParser(){
-			global::Parsers.CurrencyParser* ret = null;
 			// On a null allocation nativeParser stays null, so later calls get a null native
 			// pointer.
 			global::Parsers.CurrencyParser* memory = (global::Parsers.CurrencyParser*)Module1.@new(8ul);
 			if (memory != null)
 			{
-				ret = Module1.CurrencyParserConstruct(memory);
+				nativeParser = Module1.CurrencyParserConstruct(memory);
 			}
-			nativeParser = ret;
 		}
 		~CurrencyParser()
 		{

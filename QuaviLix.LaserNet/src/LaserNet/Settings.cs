@@ -42,7 +42,7 @@ namespace QuaviLix.LaserNet
 				// The native cleanup call runs before the 8-byte block is freed; reversing the
 				// order would hand freed memory to the cleanup.
 				Module1.SettingsDocumentDestroy(native);
-				Module1.delete((void*)native, 8ul);
+				Module1.delete(native, 8ul);
 			}
 			settingsDocument = null;
 		}
@@ -82,7 +82,7 @@ namespace QuaviLix.LaserNet
 			if (native != null)
 			{
 				Module1.SettingsListDestroy(native);
-				Module1.delete((void*)native, 8ul);
+				Module1.delete(native, 8ul);
 			}
 			settingsList = null;
 		}
@@ -122,7 +122,7 @@ namespace QuaviLix.LaserNet
 			if (native != null)
 			{
 				Module1.SettingsMapDestroy(native);
-				Module1.delete((void*)native, 8ul);
+				Module1.delete(native, 8ul);
 			}
 			settingsMap = null;
 		}
@@ -389,7 +389,7 @@ namespace QuaviLix.LaserNet
 			if (native != null)
 			{
 				Module1.JobDestroy(native);
-				Module1.delete((void*)native, 8ul);
+				Module1.delete(native, 8ul);
 			}
 			job = null;
 		}
@@ -419,33 +419,31 @@ namespace QuaviLix.LaserNet
 		/// </summary>
 		public unsafe void AddJobW(Job job, [MarshalAs(UnmanagedType.U1)] bool atStart) { 
 			Module1.JobContextAddJob(jobContext, job.job, atStart);
-			GC.KeepAlive((object)job);
+			GC.KeepAlive(job);
 		}
 		public unsafe void AddJobW(Job job) { 
 			Module1.JobContextAddJob(jobContext, job.job, false);
-			GC.KeepAlive((object)job);
+			GC.KeepAlive(job);
 		}
 		public unsafe void ClearTargetList() { 
 			Module1.JobContextClearTargetList(jobContext);
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool PassJob(JobModuleConfiguration config, Job job) { 
-			bool result;
 			try
 			{
 				// The reason argument is always the default TargetReason value.
-				result = Module1.JobContextPassJob(jobContext, config.configObject, job.job, default(Target.TargetReason));
+				return Module1.JobContextPassJob(jobContext, config.configObject, job.job, default(Target.TargetReason));
 			}
 			finally
 			{
 				// In a finally so the Job stays reachable even when the native call throws.
-				GC.KeepAlive((object)job);
+				GC.KeepAlive(job);
 			}
-			return result;
 		}
 		public unsafe void CommitJob(JobModuleConfiguration config, Job job) { 
 			Module1.JobContextCommitJob(jobContext, config.configObject, job.job);
-			GC.KeepAlive((object)job);
+			GC.KeepAlive(job);
 		}
 		public void CommitAllJobs(JobModuleConfiguration config) { 
 			// The count is read once before the loop, so jobs added while committing are not
@@ -455,7 +453,7 @@ namespace QuaviLix.LaserNet
 			{
 				Job job = GetJob(i);
 				CommitJob(config, job);
-				GC.KeepAlive((object)job);
+				GC.KeepAlive(job);
 			}
 		}
 		public void FailJob(JobModuleConfiguration config, Job job) {
@@ -505,7 +503,7 @@ namespace QuaviLix.LaserNet
 			if (native != null)
 			{
 				Module1.JobContextDestroy(native);
-				Module1.delete((void*)native, 8ul);
+				Module1.delete(native, 8ul);
 			}
 			jobContext = null;
 		}
