@@ -13,7 +13,7 @@ namespace DM.Upload.Module
 	/// <summary>
 	/// The UI class carries the same name, type and GUID so the server pairs the two.
 	/// </summary>
-	[global::QuaviLix.LaserNet.Module("DM Upload", JobModuleType.OutputMapping, "97DCC459-A6B0-4F6C-A0C7-463BE520BE99")]
+	[global::QuaviLix.LaserNet.Module(ModuleMetadata.ModuleName, JobModuleType.OutputMapping, ModuleMetadata.Guid)]
 	public class DMUploadModule : JobModule
 	{
 		private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -79,7 +79,7 @@ namespace DM.Upload.Module
 		}
 	}
 
-	[global::QuaviLix.LaserNet.Module("DM Upload", JobModuleType.OutputMapping, "97DCC459-A6B0-4F6C-A0C7-463BE520BE99")]
+	[global::QuaviLix.LaserNet.Module(ModuleMetadata.ModuleName, JobModuleType.OutputMapping, ModuleMetadata.Guid)]
 	public class DMUploadModuleUI : JobModuleUI
 	{
 		ModuleConfigurationControl _moduleConfigurationControl = null;

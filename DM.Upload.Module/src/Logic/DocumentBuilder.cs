@@ -72,12 +72,12 @@ namespace DM.Upload.Module.Logic
 
         private static string GetDateFormat(IJob job)
         {
-            return !job.HasJobInfo("DocumentDateFormat") ? "yyyy-MM-dd" : job.GetJobInfo("DocumentDateFormat");
+            return !job.HasJobInfo(JobInfo.DocumentDateFormat) ? "yyyy-MM-dd" : job.GetJobInfo(JobInfo.DocumentDateFormat);
         }
 
         private static string GetCustomerUniqueKey(IJob job)
         {
-            return !job.HasJobInfo("DocumentCUK") ? null : job.GetJobInfo("DocumentCUK");
+            return !job.HasJobInfo(JobInfo.DocumentCUK) ? null : job.GetJobInfo(JobInfo.DocumentCUK);
         }
 
         // Search from the configuration of the keys relevant to this job
@@ -94,8 +94,8 @@ namespace DM.Upload.Module.Logic
 
         private DocumentDefinition GetDocumentDefinition(IJob job)
         {
-            var documentDefinitionName = job.GetJobInfo("DocumentDefinition");
-            if (!job.HasJobInfo("DocumentDefinition") || string.IsNullOrEmpty(documentDefinitionName)) 
+            var documentDefinitionName = job.GetJobInfo(JobInfo.DocumentDefinition);
+            if (!job.HasJobInfo(JobInfo.DocumentDefinition) || string.IsNullOrEmpty(documentDefinitionName)) 
             {
                 throw new LogicException("Could not upload document - JobInfo 'DocumentDefinition' not specified");
             }
@@ -120,8 +120,8 @@ namespace DM.Upload.Module.Logic
 
         private static DocumentFile? GetDocumentFile(IJob job)
         {
-            var documentAttach = !job.HasJobInfo("DocumentAttach") || 
-                     "true".Equals(job.GetJobInfo("DocumentAttach"), StringComparison.InvariantCultureIgnoreCase) ;
+            var documentAttach = !job.HasJobInfo(JobInfo.DocumentAttach) || 
+                     "true".Equals(job.GetJobInfo(JobInfo.DocumentAttach), StringComparison.InvariantCultureIgnoreCase) ;
             if (!documentAttach)
             {
                 return null;
@@ -129,7 +129,7 @@ namespace DM.Upload.Module.Logic
 
             var data = job.GetJobData();
 
-            var filename = job.GetJobInfo("FileName");
+            var filename = job.GetJobInfo(JobInfo.FileName);
             if (string.IsNullOrWhiteSpace(filename))
             {
                 Log.Error("DocumentAttach set to true, but FileName does not have a value");

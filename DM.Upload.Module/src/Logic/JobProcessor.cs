@@ -30,16 +30,16 @@ namespace DM.Upload.Module.Logic
             var returnedKey = server.CreateOrUpdateDocument(newDoc);
 
             // write the return values (Revision & ID) to the jobinfo
-            job.AddJobInfo("DocumentID", returnedKey.Id.ToString());
-            job.AddJobInfo("DocumentRevision", returnedKey.Revision.ToString());
+            job.AddJobInfo(JobInfo.DocumentID, returnedKey.Id.ToString());
+            job.AddJobInfo(JobInfo.DocumentRevision, returnedKey.Revision.ToString());
         }
 
         private static Document GetExistingDocument(IJob job, IServerFacade server, bool populateLineItems)
         {
             // note: DocumentUpdate will be false when it is not set OR when it is set to false
-            if (!"true".Equals(job.GetJobInfo("DocumentUpdate")))
+            if (!"true".Equals(job.GetJobInfo(JobInfo.DocumentUpdate)))
             {
-                if (job.HasJobInfo("DocumentID") && !string.IsNullOrEmpty(job.GetJobInfo("DocumentID")))
+                if (job.HasJobInfo(JobInfo.DocumentID) && !string.IsNullOrEmpty(job.GetJobInfo(JobInfo.DocumentID)))
                 {
                     throw new LogicException("DocumentUpdate is disabled, but a DocumentID has been specified");
                 }
@@ -48,10 +48,10 @@ namespace DM.Upload.Module.Logic
                 return null;
             }
 
-            if (job.HasJobInfo("DocumentID") && !string.IsNullOrEmpty(job.GetJobInfo("DocumentID")))
+            if (job.HasJobInfo(JobInfo.DocumentID) && !string.IsNullOrEmpty(job.GetJobInfo(JobInfo.DocumentID)))
             {
                 // lookup by ID and revision
-                var id = job.GetJobInfo("DocumentID");
+                var id = job.GetJobInfo(JobInfo.DocumentID);
                 var revision = GetRevision(job);
                 Log.DebugFormat("Getting document to update, using Doc ID [{0}] and revision [{1}]", id, revision);
                 var document = server.GetDocument(long.Parse(id), revision, populateLineItems);
@@ -62,10 +62,10 @@ namespace DM.Upload.Module.Logic
                 return document;
             }
 
-            if (job.HasJobInfo("DocumentCUK"))
+            if (job.HasJobInfo(JobInfo.DocumentCUK))
             {
                 // lookup by CUK
-                var cuk = job.GetJobInfo("DocumentCUK");
+                var cuk = job.GetJobInfo(JobInfo.DocumentCUK);
                 Log.DebugFormat("Getting document to update, using CUK [{0}]", cuk);
                 return server.GetDocument(cuk, populateLineItems);
             }
@@ -76,7 +76,7 @@ namespace DM.Upload.Module.Logic
         private static int? GetRevision(IJob job)
         {
             int revision;
-            return !int.TryParse(job.GetJobInfo("DocumentRevision"), out revision) ? (int?)null : revision;
+            return !int.TryParse(job.GetJobInfo(JobInfo.DocumentRevision), out revision) ? (int?)null : revision;
         }
     }
 }
