@@ -94,7 +94,7 @@ namespace DM.API
 
         public override string ToString()
         {
-            return string.Format("ResponseResult[{0}: {1}, {2}: {3}, {4}: {5}]", "Success", Success, "Retry", Retry, "Exception", Exception);
+            return $"ResponseResult[Success: {Success}, Retry: {Retry}, Exception: {Exception}]";
         }
     }
 }

@@ -110,7 +110,7 @@ namespace DM.API
 
         public override string ToString()
         {
-            return string.Format("RetryableFunction[{0}: {1}, {2}: {3}, {4}: {5}, {6}: {7}]", "Success", Success, "Retry", Retry, "ReturnValue", ReturnValue, "Exception", Exception);
+            return $"RetryableFunction[Success: {Success}, Retry: {Retry}, ReturnValue: {ReturnValue}, Exception: {Exception}]";
         }
     }
 }

@@ -59,7 +59,7 @@ namespace DM.API
         {
             // Don't want to display a password in text
             var passwordHash = Password != null ? CreateHash() : null;
-            return string.Format("ServerConfiguration[{0}: {1}, {2}: {3}, {4} (sha256): {5}, {6}: {7}, {8}: {9}, {10}: {11}, {12}: {13}, {14}: {15}]", "BaseUrl", BaseUrl, "Username", Username, "Password", passwordHash, "RetryDelayMs", RetryDelayMs, "RetryCount", RetryCount, "UseProxy", UseProxy, "ProxyHost", ProxyHost, "ProxyPort", ProxyPort);
+            return $"ServerConfiguration[BaseUrl: {BaseUrl}, Username: {Username}, Password (sha256): {passwordHash}, RetryDelayMs: {RetryDelayMs}, RetryCount: {RetryCount}, UseProxy: {UseProxy}, ProxyHost: {ProxyHost}, ProxyPort: {ProxyPort}]";
         }
 
         private string CreateHash()
