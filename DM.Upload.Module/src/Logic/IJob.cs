@@ -18,7 +18,7 @@ namespace DM.Upload.Module.Logic
         Boolean HasJobInfo(String jobInfoName);
 
         /// <summary>
-        /// Adds another value under the name, so the count for that name grows.
+        /// Sets the value under the name, replacing the values it held.
         /// </summary>
         void AddJobInfo(String jobInfoName, String jobInfoValue);
 

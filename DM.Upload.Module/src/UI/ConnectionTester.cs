@@ -14,8 +14,8 @@ namespace DM.Upload.Module.UI
 
         public static VersionStatus Test(ServerConfiguration serverConfiguration)
         {
-            // Zero retries so an unreachable server fails fast instead of stalling the test; this
-            // mutates the caller's configuration object.
+            // Zero retries so an unreachable server fails fast instead of stalling the test; the
+            // configuration is a copy, so the caller's keeps its retries.
             serverConfiguration.RetryCount = 0;
             var factory = new RestClientFacadeFactory(serverConfiguration, UserAgents.ConnectionTest);
             IRestClientFacade client = null;

@@ -18,8 +18,8 @@ namespace DM.Upload.Module.UI
         public delegate IList<string> GetSuggestionsDelegate(ServerConfiguration configuration);
 
         /// <summary>
-        /// Single-entry cache keyed by reference equality of the configuration; a different
-        /// instance always triggers a fresh lookup.
+        /// Single-entry cache keyed by the configuration's values; a configuration that differs in
+        /// any of them triggers a fresh lookup.
         /// </summary>
         private KeyValuePair<ServerConfiguration, IList<KeyDefinition>> _keyDefinitionCache;
         private readonly object _keyDefinitionCacheLock = new object();
